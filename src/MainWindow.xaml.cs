@@ -38,9 +38,9 @@ namespace ObsaTra
         private const string RegExPatternUrl = @"(https?://|www\.)([\w-]+\.)+[\w-]+([\w\-\.\/\?\%\&\=\+\;\#\,\!\?]*)";
         /// <summary>
         /// Upper-case classes match lower-case text only because every regex here is built with
-        /// IgnoreCase. The top-level domain is 2 to 4 letters.
+        /// IgnoreCase. The top-level domain is 2 to 6 letters.
         /// </summary>
-        private const string RegExPatternEmail = @"[A-Z0-9._%+-]+@[A-Z0-9.-]+\.[A-Z]{2,4}";
+        private const string RegExPatternEmail = @"[A-Z0-9._%+-]+@[A-Z0-9.-]+\.[A-Z]{2,6}";
         /// <summary>
         /// An optional leading 0 or 1, a 3-digit area code starting 2 to 9 with or without
         /// parentheses, then 3 and 4 digits, each with an optional '-', '.' or space. It matches
@@ -133,6 +133,13 @@ namespace ObsaTra
         internal static int FilterCount = 0;
         public MainWindow()
         {
+            InitializeComponent();
+            foreach (string name in new[] { "All Supported Files", "Word Files (97-2003)", "Word Files (2007 or later)", "Rich Text File" })
+            {
+                FileExtensions.Add(new FileFilterList() { Name = name });
+            }
+            cmbFileFilter.ItemsSource = FileExtensions;
+            cmbFileFilter.DisplayMemberPath = "Name";
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -234,6 +241,7 @@ namespace ObsaTra
             }
             await this.Dispatcher.BeginInvoke(new Action(delegate ()
             {
+                licenseInfo = resp;
                 li = resp.LicenseInfo;
                 if (li != null)
                 {
@@ -537,6 +545,8 @@ namespace ObsaTra
             {
                 Multiselect = false,
                 DefaultExt = ".docx",
+                InitialDirectory = TxtInitialDir.Text,
+                FilterIndex = cmbFileFilter.SelectedIndex + 1,
                 Filter = "All Supported Files |*.doc;*.docx;*.rtf;*.xml;*.txt;*.ini;*.log;*.csv;*.sql;*.html;*.html|Word Files (97-2003)[*.doc]|*.doc|Word Files (2007 or later)[*.docx]|*.docx|Rich Text File (*.rtf)|*.rtf"
             };
             var result = openFileDialog.ShowDialog();
@@ -581,8 +591,7 @@ namespace ObsaTra
             EmailsHolder.Clear();
             try
             {
-                // The extension test is case-sensitive.
-                if (filePath.EndsWith(".doc") || filePath.EndsWith(".docx") || filePath.EndsWith(".docm"))
+                if (filePath.EndsWith(".doc", StringComparison.OrdinalIgnoreCase) || filePath.EndsWith(".docx", StringComparison.OrdinalIgnoreCase) || filePath.EndsWith(".docm", StringComparison.OrdinalIgnoreCase))
                 {
                     Code7248.word_reader.TextExtractor txtExtractor = new Code7248.word_reader.TextExtractor(filePath);
                     fileContent = txtExtractor.ExtractText();
@@ -926,8 +935,8 @@ namespace ObsaTra
         }
 
         /// <summary>
-        /// Only the Phone option changes the pattern. With any other option the email pattern and
-        /// the "Email" command are used.
+        /// The Phone and Custom Data options change the pattern and the command. Otherwise the email
+        /// pattern and the "Email" command are used.
         /// </summary>
         private void InitiateStart()
         {
@@ -939,6 +948,11 @@ namespace ObsaTra
                 CurrentExtractCommand = "Phone";
                 RegexPattern = RegExPatternPhone;
                 _imgSource = "/Assets/default/phone.png";
+            }
+            if (OptItem.IsChecked.Value)
+            {
+                CurrentExtractCommand = "Data";
+                RegexPattern = TxtRegExPatternCustom.Text;
             }
 
             ExtractCommand = CurrentExtractCommand;
@@ -1020,9 +1034,8 @@ namespace ObsaTra
         }
 
         /// <summary>
-        /// For every engine and keyword it queues pages 1 to 5. It adds one extra page only when
-        /// ScanPage is exactly 6 to 10. For example, 2 engines and 3 keywords give 30 entries at
-        /// ScanPage 5, or 36 at ScanPage 8 (pages 1 to 5 plus page 8).
+        /// For every checked engine and keyword it queues pages 1 to ScanPage. For example, 2
+        /// engines and 3 keywords give 30 entries at ScanPage 5, or 48 at ScanPage 8.
         /// </summary>
         private List<SearchList> GenerateInitialUrls(string[] keywords)
         {
@@ -1032,6 +1045,7 @@ namespace ObsaTra
             if (se == null) { return SearchListCollection; }
             foreach (var item in se.SearchEngines.SE)
             {
+                if (!lstSeView.Any(v => v.Name.Equals(item.id) && v.IsChecked)) { continue; }
                 SeList.Add(item.id);
                 foreach (var k in keywords)
                 {
@@ -1043,23 +1057,23 @@ namespace ObsaTra
                     SearchListCollection.Add(new SearchList() { QueryKeyword = k, QueryUrl = item.p3.Replace("QUERY-STRING", tmp), QueryUrlMask = item.id + " Result Page 3" });
                     SearchListCollection.Add(new SearchList() { QueryKeyword = k, QueryUrl = item.p4.Replace("QUERY-STRING", tmp), QueryUrlMask = item.id + " Result Page 4" });
                     SearchListCollection.Add(new SearchList() { QueryKeyword = k, QueryUrl = item.p5.Replace("QUERY-STRING", tmp), QueryUrlMask = item.id + " Result Page 5" });
-                    if (ScanPage.Equals(6))
+                    if (ScanPage >= 6)
                     {
                         SearchListCollection.Add(new SearchList() { QueryKeyword = k, QueryUrl = item.p6.Replace("QUERY-STRING", tmp), QueryUrlMask = item.id + " Result Page 6" });
                     }
-                    if (ScanPage.Equals(7))
+                    if (ScanPage >= 7)
                     {
                         SearchListCollection.Add(new SearchList() { QueryKeyword = k, QueryUrl = item.p7.Replace("QUERY-STRING", tmp), QueryUrlMask = item.id + " Result Page 7" });
                     }
-                    if (ScanPage.Equals(8))
+                    if (ScanPage >= 8)
                     {
                         SearchListCollection.Add(new SearchList() { QueryKeyword = k, QueryUrl = item.p8.Replace("QUERY-STRING", tmp), QueryUrlMask = item.id + " Result Page 8" });
                     }
-                    if (ScanPage.Equals(9))
+                    if (ScanPage >= 9)
                     {
                         SearchListCollection.Add(new SearchList() { QueryKeyword = k, QueryUrl = item.p9.Replace("QUERY-STRING", tmp), QueryUrlMask = item.id + " Result Page 9" });
                     }
-                    if (ScanPage.Equals(10))
+                    if (ScanPage >= 10)
                     {
                         SearchListCollection.Add(new SearchList() { QueryKeyword = k, QueryUrl = item.p10.Replace("QUERY-STRING", tmp), QueryUrlMask = item.id + " Result Page 10" });
                     }
@@ -1104,6 +1118,12 @@ namespace ObsaTra
             if (urls.Length == 0)
             {
                 Fun.Alert(cap + " List Empty", "Please enter " + cap + " first.", "OK").ShowDialog();
+                return;
+            }
+
+            if (OptItem.IsChecked.Value && !IsValidRegexPattern(TxtRegExPatternCustom.Text))
+            {
+                Fun.Alert("Custom Data ...", "Please enter a valid regular expression in Settings -> Patterns.", "OK").ShowDialog();
                 return;
             }
 
@@ -1336,7 +1356,7 @@ namespace ObsaTra
                 lstUrlList.SelectedItem = ur;
                 ScrollToEnd(lstUrlList);
                 lblFileListCount.Text = " URL LIST : " + FinishedUrlList.Count;
-                lblTotalFiles.Content = UrlList.Count.ToString();
+                lblTotalFiles.Content = FinishedUrlList.Count.ToString();
             }
             catch (Exception ex)
             {
@@ -2353,7 +2373,7 @@ namespace ObsaTra
             SaveFileDialog saveFileDialog = new SaveFileDialog
             {
                 FileName = "Result_" + DateTime.Now.ToString().Replace(":", "").Replace("/", "").Replace(" ", ""),
-                DefaultExt = ".csv",
+                DefaultExt = ".xlsx",
                 Filter = "Excel File (.xlsx)|*.xlsx"
             };
             var result = saveFileDialog.ShowDialog();
