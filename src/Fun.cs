@@ -1,4 +1,5 @@
 using System;
+using System.Net.Mail;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using System.Text;
@@ -63,6 +64,24 @@ namespace ObsaTra
         public static string CleanString(string text)
         {
             return Regex.Replace(text, @"\s+", "");
+        }
+
+        /// <summary>
+        /// The check SignupDialog makes of an email: a dot, an at sign, and a valid address.
+        /// </summary>
+        public static bool IsValidEmail(string email)
+        {
+            try
+            {
+                if (!email.Contains(".") || !email.Contains("@"))
+                { return false; }
+                var addr = new MailAddress(email);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
         }
 
         public static bool CheckInternetAvailability()

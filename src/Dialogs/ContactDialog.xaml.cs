@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Mail;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -37,21 +36,6 @@ namespace ObsaTra.Dialogs
             txtEmail.Text = Settings.Default.UserEmail;
         }
 
-        private bool IsValidEmail(string email)
-        {
-            try
-            {
-                if (!email.Contains(".") || !email.Contains("@"))
-                { return false; }
-                var addr = new MailAddress(email);
-                return true;
-            }
-            catch
-            {
-                return false;
-            }
-        }
-
         private async void SendBtn_Click(object sender, RoutedEventArgs e)
         {
             lblError.Visibility = Visibility.Hidden;
@@ -76,7 +60,7 @@ namespace ObsaTra.Dialogs
                 return;
             }
 
-            if (!IsValidEmail(txtEmail.Text))
+            if (!Fun.IsValidEmail(txtEmail.Text))
             {
                 lblError.Text = "Please enter valid email.";
                 lblError.Visibility = Visibility.Visible;

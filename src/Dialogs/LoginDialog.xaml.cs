@@ -1,4 +1,3 @@
-using System.Net.Mail;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -50,21 +49,6 @@ namespace ObsaTra.Dialogs
             txtPasscode.Password = Settings.Default.Password;
         }
 
-        private bool IsValidEmail(string email)
-        {
-            try
-            {
-                if (!email.Contains(".") || !email.Contains("@"))
-                { return false; }
-                var addr = new MailAddress(email);
-                return true;
-            }
-            catch
-            {
-                return false;
-            }
-        }
-
         private async void LoginBtn_Click(object sender, RoutedEventArgs e)
         {
             await Login();
@@ -77,7 +61,7 @@ namespace ObsaTra.Dialogs
         private async Task Login()
         {
             lblError.Visibility = Visibility.Hidden;
-            if (!IsValidEmail(txtEmail.Text))
+            if (!Fun.IsValidEmail(txtEmail.Text))
             {
                 lblError.Text = "Please enter valid email.";
                 lblError.Visibility = Visibility.Visible;

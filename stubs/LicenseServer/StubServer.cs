@@ -150,7 +150,6 @@ namespace LicenseServer
                     {
                         return new Answer("FAILED", "An account with this email already exists.");
                     }
-                    otps.TryRemove(email, out _);
                     return new Answer("SUCCESS", "Your account has been created.");
 
                 case "api/verify":
