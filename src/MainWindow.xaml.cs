@@ -88,8 +88,7 @@ namespace ObsaTra
         static List<UrlDetail> UrlList = new List<UrlDetail>();
         static List<UrlDetail> FinishedUrlList = new List<UrlDetail>();
         /// <summary>
-        /// Captures an href value in quotes or unquoted. GetUrls strips the `&lt;a href="` prefix
-        /// and the double quotes from the match.
+        /// Captures an href value in quotes or unquoted as group 1, which GetUrls takes.
         /// </summary>
         private static string hrefPattern = "<a href\\s*=\\s*(?:[\"'](?<1>[^\"']*)[\"']|(?<1>[^>\\s]+))";
         private bool ScanOnlyUrls = false;
@@ -732,7 +731,7 @@ namespace ObsaTra
             }
             else
             {
-                UrlCapture = RegExUrlWeb.Matches(content).Cast<Match>().Select(m => m.Value.Replace("<a href=\"", "").Replace("\"", "")).ToList();
+                UrlCapture = RegExUrlWeb.Matches(content).Cast<Match>().Select(m => m.Groups[1].Value).ToList();
                 UrlCapture = UrlCapture.Where(href => !href.StartsWith("#")).ToList();
                 UrlCapture = UrlCapture.Where(href => !href.StartsWith("mailto:")).ToList();
                 UrlCapture = UrlCapture.Where(href => !href.StartsWith("tel:")).ToList();
@@ -832,7 +831,7 @@ namespace ObsaTra
             {
                 if (err_logs.Count > 100) { return result; }
                 ErrorLog el = new ErrorLog() { Err_Brief = ex.Message.ToString(), Err_Detail = url, Err_Func = "On ExtractContent at " + DateTime.Now };
-                err_logs.Add(el);
+                lock (err_logs) { err_logs.Add(el); }
             }
             return result;
         }
@@ -866,7 +865,7 @@ namespace ObsaTra
                         var finalUrl = FixSingleUrl(browseRefer, depth);
                         // ExtractedUrls is run-wide, so a URL found on two pages is queued only
                         // once. Repeats within one page are absorbed by the HashSet.
-                        if (ExtractedUrls.Contains(finalUrl)) { continue; }
+                        lock (ExtractedUrls) { if (ExtractedUrls.Contains(finalUrl)) { continue; } }
                         if (ScanDomainUrls && GetBaseDomain(url) != GetBaseDomain(finalUrl)) { continue; }
                         list2.Add(finalUrl);
                     }
@@ -885,8 +884,11 @@ namespace ObsaTra
                 if (TempList.CurrentLinks.Count > 0)
                 {
                     // urlsQ feeds the "scanned / found" count in the progress title.
-                    ExtractedUrls.AddRange(TempList.CurrentLinks);
-                    urlsQ = ExtractedUrls.Count;
+                    lock (ExtractedUrls)
+                    {
+                        ExtractedUrls.AddRange(TempList.CurrentLinks);
+                        urlsQ = ExtractedUrls.Count;
+                    }
                 }
                 return TempList;
             }
@@ -1388,10 +1390,10 @@ namespace ObsaTra
                                    .Select(x => x.First())
                                    .ToList();
                         uniqueEmails = EmailList.Count;
-                        lblTotalEmails.Content = ctrSno.ToString();
+                        lblTotalEmails.Content = (ctrSno - 1).ToString();
                         lblEmailListCount.Text = EmailList.Count().ToString();
                         lblUniqueEmail.Content = EmailList.Count().ToString();
-                        lblDuplicateEmails.Content = (ctrSno - EmailList.Count()).ToString();
+                        lblDuplicateEmails.Content = (ctrSno - 1 - EmailList.Count()).ToString();
                     }
                     else
                     {
@@ -1400,11 +1402,11 @@ namespace ObsaTra
                                    .GroupBy(x => x.EmailId)
                                    .Select(x => x.First())
                                    .ToList();
-                        uniqueEmails = ctrSno;
-                        lblTotalEmails.Content = ctrSno.ToString();
-                        lblEmailListCount.Text = ctrSno.ToString();
+                        uniqueEmails = ctrSno - 1;
+                        lblTotalEmails.Content = (ctrSno - 1).ToString();
+                        lblEmailListCount.Text = (ctrSno - 1).ToString();
                         lblUniqueEmail.Content = EmailUniqueList.Count().ToString();
-                        lblDuplicateEmails.Content = (ctrSno - EmailUniqueList.Count()).ToString();
+                        lblDuplicateEmails.Content = (ctrSno - 1 - EmailUniqueList.Count()).ToString();
                     }
                     // Re-bound because the branch above may have assigned a new list instance.
                     lstEmailList.ItemsSource = EmailList;
@@ -1438,7 +1440,9 @@ namespace ObsaTra
                     foreach (var k in ks.CurrentLinks)
                     {
                         if (ExtractedUrlsKeyword.Count >= max_urls && ExtractKeyword) { break; }
-                        if (stopProcess || TaskCancellingOrPausing) { break; }
+                        // A pause waits here, so resume goes on with the remaining links.
+                        await ct.PauseIfRequested();
+                        if (stopProcess) { break; }
                         var TempList = await ExtractUrls(k, ct, level);
                         if (TempList == null) { continue; }
                         if (TempList.CurrentLinks == null) { continue; }
@@ -1886,6 +1890,7 @@ namespace ObsaTra
         {
             IsProcessing = false;
             Stop_Watch.Stop();
+            timer.Stop();
             BtnStartOnStopOff();
             HideProgressBar();
             grpFiles.IsEnabled = true;
@@ -2247,13 +2252,13 @@ namespace ObsaTra
         /// <summary>
         /// Does nothing unless registered. It writes a single "Data" column, or Data, SourceUrl
         /// (base domain) and Origin (keyword) when Save All Columns is on. Any exception ends the
-        /// save silently.
+        /// save with a message, and false tells the caller that nothing was saved.
         /// </summary>
-        private void SaveToXLS(List<EmailDetail> lst, string filePath)
+        private bool SaveToXLS(List<EmailDetail> lst, string filePath)
         {
             try
             {
-                if (!Settings.Default.Registered) { return; }
+                if (!Settings.Default.Registered) { return false; }
                 if (!SaveAllColumns)
                 {
                     var data = (from p in lst
@@ -2271,14 +2276,19 @@ namespace ObsaTra
                     File.WriteAllBytes(filePath, data);
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Fun.Alert("Saving Result ...", ex.Message, "OK").ShowDialog();
+                return false;
+            }
+            return true;
         }
 
-        private void SaveToCsv(List<EmailDetail> lst, string filePath)
+        private bool SaveToCsv(List<EmailDetail> lst, string filePath)
         {
             try
             {
-                if (!Settings.Default.Registered) { return; }
+                if (!Settings.Default.Registered) { return false; }
                 CsvFileDescription outputFileDescription = new CsvFileDescription();
                 CsvContext cc = new CsvContext();
                 if (!SaveAllColumns)
@@ -2298,7 +2308,12 @@ namespace ObsaTra
                     cc.Write(tester, filePath, outputFileDescription);
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Fun.Alert("Saving Result ...", ex.Message, "OK").ShowDialog();
+                return false;
+            }
+            return true;
         }
         private void BtnSaveTxt_Click(object sender, RoutedEventArgs e)
         {
@@ -2327,7 +2342,7 @@ namespace ObsaTra
                 OpenProDialog = true;
                 UpdateProgress("Saving data list...", "Please wait...", false);
                 string filePath = saveFileDialog.FileName;
-                SaveToCsv(EmailList, filePath);
+                if (!SaveToCsv(EmailList, filePath)) { HideProgressBar(); return; }
                 AppsVariables.SavedFileName = filePath;
                 UpdateProgress("Data saved successfully.", "Success", true);
             }
@@ -2347,7 +2362,7 @@ namespace ObsaTra
                 OpenProDialog = true;
                 UpdateProgress("Saving data list...", "Please wait...", false);
                 string filePath = saveFileDialog.FileName;
-                SaveToCsv(EmailList, filePath);
+                if (!SaveToCsv(EmailList, filePath)) { HideProgressBar(); return; }
                 AppsVariables.SavedFileName = filePath;
                 UpdateProgress("Data saved successfully.", "Success", true);
             }
@@ -2382,7 +2397,7 @@ namespace ObsaTra
                 OpenProDialog = true;
                 UpdateProgress("Saving data list...", "Please wait...", false);
                 string filePath = saveFileDialog.FileName;
-                SaveToXLS(EmailList, filePath);
+                if (!SaveToXLS(EmailList, filePath)) { HideProgressBar(); return; }
                 AppsVariables.SavedFileName = filePath;
                 UpdateProgress("Data saved successfully.", "Success", true);
             }
@@ -2574,8 +2589,8 @@ namespace ObsaTra
                     btnPauseResume.IsChecked = true;
                     IsProcessing = true;
                     stopProcess = false;
-                    // While this flag is set, fetch loops exit and UpdateListNext discards
-                    // results. Pages already in flight therefore add nothing to the list.
+                    // While this flag is set, UpdateListNext discards results, so pages already in
+                    // flight add nothing to the list. Fetch loops wait for resume.
                     TaskCancellingOrPausing = true;
                     proDialog.pbStatus.IsIndeterminate = false;
                     UpdateProgress("Process is being paused...", "Please wait...", false);

@@ -74,7 +74,12 @@ namespace ObsaTra.Dialogs
                 return;
             }
             Settings.Default.UserEmail = txtEmail.Text;
-            Settings.Default.Password = txtPasscode.Password;
+            // The settings keep the password encrypted, as sign-up sends and saves it. A remembered
+            // one is already encrypted in the box.
+            if (txtPasscode.Password != Settings.Default.Password)
+            {
+                Settings.Default.Password = Fun.Encrypt(txtPasscode.Password, true);
+            }
             grpLogin.IsEnabled = false;
             await mainWindow.AppAllowed();
             Response<object> resp = mainWindow.licenseInfo;

@@ -185,7 +185,7 @@ namespace ObsaTra.Dialogs
                 return;
             }
 
-            if (txtOtp.Text.Length < 6)
+            if (txtOtp.Text.Length < 6 || !int.TryParse(txtOtp.Text, out int otp))
             {
                 lblErrorOtp.Text = "Please enter OTP Code correctly.";
                 lblErrorOtp.Visibility = Visibility.Visible;
@@ -222,7 +222,7 @@ namespace ObsaTra.Dialogs
 
             Json CustReg = new Json
             {
-                Otp = Convert.ToInt32(txtOtp.Text),
+                Otp = otp,
                 Password = encpass,
                 Name = txtFullName.Text,
                 AppName = AppsVariables.App_Name,
@@ -301,7 +301,7 @@ namespace ObsaTra.Dialogs
         {
             Settings.Default.UserEmail = txtEmail.Text;
             Settings.Default.UserName = txtFullName.Text;
-            Settings.Default.Password = txtPasscode.Password;
+            Settings.Default.Password = Fun.Encrypt(txtPasscode.Password, true);
             Settings.Default.Remember = true;
             Settings.Default.UserRegistered = 1;
             Settings.Default.LoginState = 1;
