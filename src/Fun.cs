@@ -75,7 +75,7 @@ namespace ObsaTra
             {
                 if (!email.Contains(".") || !email.Contains("@"))
                 { return false; }
-                var addr = new MailAddress(email);
+                new MailAddress(email);
                 return true;
             }
             catch

@@ -59,8 +59,8 @@ namespace ObsaTra
         private bool list_dupes = true;
         private bool stopProcess = false;
         public String CurrentFilePath = "";
-        private static List<String> EmailsFetched = new List<String>();
-        static readonly List<String> EmailsHolder = new List<string>();
+        private static List<String> UrlsFetched = new List<String>();
+        static readonly List<String> UrlsHolder = new List<string>();
         private static List<EmailDetail> EmailAllList { get; set; }
         private static List<EmailDetail> EmailUniqueList { get; set; }
         internal static List<FileFilterList> FileExtensions = new List<FileFilterList>();
@@ -144,11 +144,11 @@ namespace ObsaTra
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             AppLogin();
-            // Paste into the Max Urls slider is marked handled by Foo, so it does nothing.
-            txtMaxUrl.CommandBindings.Add(new CommandBinding(ApplicationCommands.Paste, Foo));
+            // Paste into the Max Urls slider is marked handled by IgnorePaste, so it does nothing.
+            txtMaxUrl.CommandBindings.Add(new CommandBinding(ApplicationCommands.Paste, IgnorePaste));
         }
 
-        private void Foo(object sender, ExecutedRoutedEventArgs e)
+        private void IgnorePaste(object sender, ExecutedRoutedEventArgs e)
         {
             e.Handled = true;
         }
@@ -172,14 +172,13 @@ namespace ObsaTra
                     using (HttpResponseMessage response = await client.GetAsync(url))
                     using (HttpContent content = response.Content)
                     {
-                        string mycontent = await content.ReadAsStringAsync();
-                        json = mycontent;
+                        json = await content.ReadAsStringAsync();
                     }
                 }
             }
             catch (Exception ex)
             {
-                ErrorLog el = new ErrorLog() { Err_Brief = ex.Message.ToString(), Err_Detail = ex.ToString(), Err_Func = "On LoadSE at " + DateTime.Now };
+                ErrorLog el = new ErrorLog() { Err_Brief = ex.Message, Err_Detail = ex.ToString(), Err_Func = "On LoadSE at " + DateTime.Now };
                 err_logs.Add(el);
             }
 
@@ -233,7 +232,7 @@ namespace ObsaTra
             string mId = Settings.Default.MachineId;
             if (string.IsNullOrEmpty(mId)) { mId = HardwareInfo.GenerateUID(AppsVariables.App_Code); }
             Json CustLogin = new Json { Password = Settings.Default.Password, AppId = AppsVariables.App_Id, AppCode = AppsVariables.App_Code, AppName = AppsVariables.App_Name, MachineId = mId, AppRelease = AppsVariables.App_Revision, Email = Settings.Default.UserEmail };
-            var resp = await LicenseClient.PostRequest(CustLogin, AppsVariables.ApiBase + "verify", Settings.Default.ApiServer); ;
+            var resp = await LicenseClient.PostRequest(CustLogin, AppsVariables.ApiBase + "verify", Settings.Default.ApiServer);
             if (resp.title.Contains("Error"))
             {
                 resp = await LicenseClient.PostRequest(CustLogin, AppsVariables.ApiBase + "verify", Settings.Default.ApiFallServer);
@@ -304,7 +303,7 @@ namespace ObsaTra
             }
             catch (Exception ex)
             {
-                ErrorLog el = new ErrorLog() { Err_Brief = ex.Message.ToString(), Err_Detail = ex.ToString(), Err_Func = "On AApp at " + DateTime.Now };
+                ErrorLog el = new ErrorLog() { Err_Brief = ex.Message, Err_Detail = ex.ToString(), Err_Func = "On AApp at " + DateTime.Now };
                 err_logs.Add(el);
             }
             return Settings.Default.Registered;
@@ -586,16 +585,16 @@ namespace ObsaTra
         {
             string fileContent = "";
             regex = new Regex(RegExPatternUrl, RegexOptions.IgnoreCase);
-            EmailsFetched.Clear();
-            EmailsHolder.Clear();
+            UrlsFetched.Clear();
+            UrlsHolder.Clear();
             try
             {
                 if (filePath.EndsWith(".doc", StringComparison.OrdinalIgnoreCase) || filePath.EndsWith(".docx", StringComparison.OrdinalIgnoreCase) || filePath.EndsWith(".docm", StringComparison.OrdinalIgnoreCase))
                 {
                     Code7248.word_reader.TextExtractor txtExtractor = new Code7248.word_reader.TextExtractor(filePath);
                     fileContent = txtExtractor.ExtractText();
-                    EmailsFetched = regex.Matches(fileContent).Cast<Match>().Select(m => m.Value).ToList();
-                    EmailsHolder.AddRange(EmailsFetched);
+                    UrlsFetched = regex.Matches(fileContent).Cast<Match>().Select(m => m.Value).ToList();
+                    UrlsHolder.AddRange(UrlsFetched);
                 }
                 else
                 {
@@ -603,15 +602,15 @@ namespace ObsaTra
                     {
                         // Lets Stop end a long file read.
                         if (stopProcess) { break; }
-                        EmailsFetched.Add(line);
+                        UrlsFetched.Add(line);
                     }
-                    fileContent = String.Join(" ", EmailsFetched);
-                    var EmailsMatches = regex.Matches(fileContent).Cast<Match>().Select(m => m.Value);
-                    EmailsHolder.AddRange(EmailsMatches);
+                    fileContent = String.Join(" ", UrlsFetched);
+                    var UrlMatches = regex.Matches(fileContent).Cast<Match>().Select(m => m.Value);
+                    UrlsHolder.AddRange(UrlMatches);
                 }
-                List<string> EmailsFinal = EmailsHolder.Where(t => !AppsVariables.lstRestricted1.Any(d => t.EndsWith(d))).ToList();
-                EmailsFinal = EmailsFinal.Where(t => !AppsVariables.lstRestricted2.Any(d => t.Contains(d))).ToList();
-                fileContent = string.Join(Environment.NewLine, EmailsFinal);
+                List<string> UrlsFinal = UrlsHolder.Where(t => !AppsVariables.lstRestricted1.Any(d => t.EndsWith(d))).ToList();
+                UrlsFinal = UrlsFinal.Where(t => !AppsVariables.lstRestricted2.Any(d => t.Contains(d))).ToList();
+                fileContent = string.Join(Environment.NewLine, UrlsFinal);
                 var lines = fileContent.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
                 List<string> urlFixed = FixUrls(lines);
                 fileContent = string.Join(Environment.NewLine, urlFixed);
@@ -665,21 +664,21 @@ namespace ObsaTra
             return lstUrl;
         }
 
-        private string FixSingleUrl(string pf, int depth)
+        private string FixSingleUrl(string url, int depth)
         {
-            pf = pf.ToLower();
-            if (pf.StartsWith("https://") && !pf.StartsWith("https://www.")) { pf = pf.Replace("https://", "https://www."); }
-            if (pf.StartsWith("http://") && !pf.StartsWith("http://www.")) { pf = pf.Replace("http://", "http://www."); }
-            if (pf.StartsWith("www.")) { pf = pf.Replace("www.", "https://www."); }
-            if (pf.EndsWith(".")) { pf = pf.Remove(pf.LastIndexOf(".")); }
-            if (pf.EndsWith("/")) { pf = pf.Remove(pf.LastIndexOf("/")); }
-            if (pf.EndsWith(";")) { pf = pf.Remove(pf.LastIndexOf(";")); }
-            if (pf.Contains("#")) { pf = pf.Remove(pf.IndexOf("#")); }
+            url = url.ToLower();
+            if (url.StartsWith("https://") && !url.StartsWith("https://www.")) { url = url.Replace("https://", "https://www."); }
+            if (url.StartsWith("http://") && !url.StartsWith("http://www.")) { url = url.Replace("http://", "http://www."); }
+            if (url.StartsWith("www.")) { url = url.Replace("www.", "https://www."); }
+            if (url.EndsWith(".")) { url = url.Remove(url.LastIndexOf(".")); }
+            if (url.EndsWith("/")) { url = url.Remove(url.LastIndexOf("/")); }
+            if (url.EndsWith(";")) { url = url.Remove(url.LastIndexOf(";")); }
+            if (url.Contains("#")) { url = url.Remove(url.IndexOf("#")); }
             if (depth == 0)
             {
-                if (pf.Contains("&")) { pf = pf.Remove(pf.IndexOf("&")); }
+                if (url.Contains("&")) { url = url.Remove(url.IndexOf("&")); }
             }
-            return pf;
+            return url;
         }
 
         private string GetBaseDomain(string url)
@@ -783,7 +782,7 @@ namespace ObsaTra
                 }
                 catch (RegexMatchTimeoutException ex)
                 {
-                    ErrorLog el1 = new ErrorLog() { Err_Brief = ex.Message.ToString(), Err_Detail = ex.ToString(), Err_Func = "On ExtractAndListEmails at " + DateTime.Now };
+                    ErrorLog el1 = new ErrorLog() { Err_Brief = ex.Message, Err_Detail = ex.ToString(), Err_Func = "On ExtractAndListEmails at " + DateTime.Now };
                     err_logs.Add(el1);
                 }
             });
@@ -798,8 +797,7 @@ namespace ObsaTra
         {
             foreach (var restricted in restrictedList)
             {
-                int Indx = email.IndexOf(restricted);
-                if (Indx >= 0) { return false; }
+                if (email.IndexOf(restricted) >= 0) { return false; }
             }
             return true;
         }
@@ -822,15 +820,14 @@ namespace ObsaTra
                     using (HttpResponseMessage response = await client.GetAsync(url))
                     using (HttpContent content = response.Content)
                     {
-                        string mycontent = await content.ReadAsStringAsync();
-                        result = mycontent;
+                        result = await content.ReadAsStringAsync();
                     }
                 }
             }
             catch (Exception ex)
             {
                 if (err_logs.Count > 100) { return result; }
-                ErrorLog el = new ErrorLog() { Err_Brief = ex.Message.ToString(), Err_Detail = url, Err_Func = "On ExtractContent at " + DateTime.Now };
+                ErrorLog el = new ErrorLog() { Err_Brief = ex.Message, Err_Detail = url, Err_Func = "On ExtractContent at " + DateTime.Now };
                 lock (err_logs) { err_logs.Add(el); }
             }
             return result;
@@ -895,45 +892,43 @@ namespace ObsaTra
             catch (Exception ex1)
             {
                 if (err_logs.Count > 100) { return TempList; }
-                ErrorLog el1 = new ErrorLog() { Err_Brief = ex1.Message.ToString(), Err_Detail = ex1.StackTrace.ToString(), Err_Func = "On ExtractUrls at" + DateTime.Now.ToString() };
+                ErrorLog el1 = new ErrorLog() { Err_Brief = ex1.Message, Err_Detail = ex1.StackTrace, Err_Func = "On ExtractUrls at" + DateTime.Now };
                 err_logs.Add(el1);
             }
             return TempList;
         }
 
 
-        private EmailDetail StringToEmailUrlNew(MainContentList pf)
+        private EmailDetail ToEmailDetail(MainContentList item)
         {
-            string[] email = pf.Email.Split(new char[] { '@' });
-            EmailDetail efco = new EmailDetail()
+            string[] email = item.Email.Split(new char[] { '@' });
+            return new EmailDetail()
             {
                 SrNo = ctrSno++,
-                EmailId = pf.Email,
-                SourceFile = (GetBaseDomain(pf.Url)),
-                SourcePath = pf.Url,
+                EmailId = item.Email,
+                SourceFile = GetBaseDomain(item.Url),
+                SourcePath = item.Url,
                 Domain = email[1].ToLower(),
                 User = email[0].ToLower(),
-                Keyword = pf.Query,
+                Keyword = item.Query,
                 ImgSource = _imgSource
             };
-            return efco;
         }
 
         /// <summary>
         /// Domain and User are not set for phone or other data items.
         /// </summary>
-        private EmailDetail StringToPhoneUrlNew(MainContentList pf)
+        private EmailDetail ToDataDetail(MainContentList item)
         {
-            EmailDetail efco = new EmailDetail()
+            return new EmailDetail()
             {
                 SrNo = ctrSno++,
-                EmailId = pf.Email,
-                SourceFile = (GetBaseDomain(pf.Url)),
-                SourcePath = pf.Url,
-                Keyword = pf.Query,
+                EmailId = item.Email,
+                SourceFile = GetBaseDomain(item.Url),
+                SourcePath = item.Url,
+                Keyword = item.Query,
                 ImgSource = _imgSource
             };
-            return efco;
         }
 
         /// <summary>
@@ -962,8 +957,8 @@ namespace ObsaTra
 
             // The 15 second match timeout is what ExtractAndListEmails catches as
             // RegexMatchTimeoutException.
-            RegExEmail = new Regex(RegexPattern, RegexOptions.Compiled | RegexOptions.CultureInvariant | RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(15000));
-            RegExUrl = new Regex(RegExPatternUrl, RegexOptions.Compiled | RegexOptions.CultureInvariant | RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(15000));
+            RegExEmail = new Regex(RegexPattern, RegexOptions.Compiled | RegexOptions.CultureInvariant | RegexOptions.IgnoreCase, TimeSpan.FromSeconds(TimeOutSpan));
+            RegExUrl = new Regex(RegExPatternUrl, RegexOptions.Compiled | RegexOptions.CultureInvariant | RegexOptions.IgnoreCase, TimeSpan.FromSeconds(TimeOutSpan));
             RegExUrlWeb = new Regex(hrefPattern, RegexOptions.IgnoreCase, TimeSpan.FromSeconds(TimeOutSpan));
             UrlList.Clear();
             level = 0;
@@ -990,10 +985,8 @@ namespace ObsaTra
                 lblEmailListCountCap.Text = "EMAIL LIST : ";
                 ((GridView)lstEmailList.View).Columns[0].Header = "Email Ids";
                 ((GridView)lstEmailList.View).Columns[1].Width = 350;
-                BitmapImage biUniq = new BitmapImage(new Uri("Assets\\status_icons\\unique_mail.png", UriKind.Relative));
-                iconUniqueMail.Source = biUniq;
-                BitmapImage biDup = new BitmapImage(new Uri("Assets\\status_icons\\duplicate_mail.png", UriKind.Relative));
-                iconDuplicateMail.Source = biDup;
+                iconUniqueMail.Source = new BitmapImage(new Uri("Assets\\status_icons\\unique_mail.png", UriKind.Relative));
+                iconDuplicateMail.Source = new BitmapImage(new Uri("Assets\\status_icons\\duplicate_mail.png", UriKind.Relative));
             }
             else if (command == "Phone")
             {
@@ -1009,10 +1002,8 @@ namespace ObsaTra
                 lblEmailListCountCap.Text = "PHONE LIST : ";
                 ((GridView)lstEmailList.View).Columns[0].Header = "Phone Nos";
                 ((GridView)lstEmailList.View).Columns[1].Width = 0;
-                BitmapImage biUniq = new BitmapImage(new Uri("Assets\\status_icons\\unique_phone.png", UriKind.Relative));
-                iconUniqueMail.Source = biUniq;
-                BitmapImage biDup = new BitmapImage(new Uri("Assets\\status_icons\\duplicate_phone.png", UriKind.Relative));
-                iconDuplicateMail.Source = biDup;
+                iconUniqueMail.Source = new BitmapImage(new Uri("Assets\\status_icons\\unique_phone.png", UriKind.Relative));
+                iconDuplicateMail.Source = new BitmapImage(new Uri("Assets\\status_icons\\duplicate_phone.png", UriKind.Relative));
             }
             else
             {
@@ -1028,10 +1019,8 @@ namespace ObsaTra
                 lblDuplicateEmailsCap.Content = "Duplicate Data : ";
                 ((GridView)lstEmailList.View).Columns[0].Header = "Data";
                 ((GridView)lstEmailList.View).Columns[1].Width = 0;
-                BitmapImage biUniq = new BitmapImage(new Uri("Assets\\status_icons\\unique_data.png", UriKind.Relative));
-                iconUniqueMail.Source = biUniq;
-                BitmapImage biDup = new BitmapImage(new Uri("Assets\\status_icons\\duplicate_data.png", UriKind.Relative));
-                iconDuplicateMail.Source = biDup;
+                iconUniqueMail.Source = new BitmapImage(new Uri("Assets\\status_icons\\unique_data.png", UriKind.Relative));
+                iconDuplicateMail.Source = new BitmapImage(new Uri("Assets\\status_icons\\duplicate_data.png", UriKind.Relative));
             }
         }
 
@@ -1223,16 +1212,16 @@ namespace ObsaTra
                     ExtractedUrlsKeyword.Clear();
                     if (stopProcess) { break; }
                     level = 0;
-                    await AccessTheSenderAsync(ct, SearchListCollection.Where(S => S.QueryKeyword.Equals(k)).ToList());
+                    await SendAndUpdateAllQueryUrls(ct, SearchListCollection.Where(S => S.QueryKeyword.Equals(k)).ToList());
                     level = 1;
-                    await AccessTheSenderAsyncNext(ct, SearchListCollection.Where(S => S.QueryKeyword.Equals(k)).ToList(), 1);
+                    await SendAndUpdateAllNextUrls(ct, SearchListCollection.Where(S => S.QueryKeyword.Equals(k)).ToList(), 1);
                     await Task.Run(async () =>
                     {
                         for (int i = 1; i < ScanDepth; i++)
                         {
                             if (stopProcess) { break; }
                             level = i + 1;
-                            await AccessTheSenderAsyncNext(ct, SearchListCollection.Where(S => S.QueryKeyword.Equals(k)).ToList(), level);
+                            await SendAndUpdateAllNextUrls(ct, SearchListCollection.Where(S => S.QueryKeyword.Equals(k)).ToList(), level);
                         }
                     });
                 }
@@ -1241,7 +1230,7 @@ namespace ObsaTra
             {
                 if (err_logs.Count < 101)
                 {
-                    ErrorLog el1 = new ErrorLog() { Err_Brief = ex.Message.ToString(), Err_Detail = ex.ToString(), Err_Func = "On StartBtn - Keyword at" + DateTime.Now.ToString() };
+                    ErrorLog el1 = new ErrorLog() { Err_Brief = ex.Message, Err_Detail = ex.ToString(), Err_Func = "On StartBtn - Keyword at" + DateTime.Now };
                     err_logs.Add(el1);
                 }
             }
@@ -1255,7 +1244,7 @@ namespace ObsaTra
         private async Task WebsiteExtractor(List<SearchList> SearchListCollection, PauseOrCancelToken ct)
         {
             level = 0;
-            await AccessTheSenderAsync(cts.Token, SearchListCollection);
+            await SendAndUpdateAllQueryUrls(cts.Token, SearchListCollection);
             List<SearchList> SearchListCollectionNext = new List<SearchList>();
             foreach (var url in SearchListCollection)
             {
@@ -1284,12 +1273,12 @@ namespace ObsaTra
                     if (stopProcess || ScanDepth.Equals(1) || ScanOnlyUrls) { break; }
                     level = 1;
                     List<SearchList> SearchListCollectionChunk = SearchListCollectionNext.GetRange(i, Math.Min(10, SearchListCollectionNext.Count - i));
-                    await AccessTheSenderAsync(cts.Token, SearchListCollectionChunk);
+                    await SendAndUpdateAllQueryUrls(cts.Token, SearchListCollectionChunk);
                     for (int s = 1; s < ScanDepth; s++)
                     {
                         if (stopProcess || ScanDepth.Equals(1) || ScanOnlyUrls) { break; }
                         level = (s + 1);
-                        await AccessTheSenderAsyncNext(cts.Token, SearchListCollectionChunk, level);
+                        await SendAndUpdateAllNextUrls(cts.Token, SearchListCollectionChunk, level);
                     }
                     i += 10;
                 }
@@ -1298,20 +1287,20 @@ namespace ObsaTra
             {
                 if (err_logs.Count < 101)
                 {
-                    ErrorLog el1 = new ErrorLog() { Err_Brief = ex.Message.ToString(), Err_Detail = ex.ToString(), Err_Func = "On StartBtn - Url at" + DateTime.Now.ToString() };
+                    ErrorLog el1 = new ErrorLog() { Err_Brief = ex.Message, Err_Detail = ex.ToString(), Err_Func = "On StartBtn - Url at" + DateTime.Now };
                     err_logs.Add(el1);
                 }
             }
         }
 
-        private async Task AccessTheSenderAsync(PauseOrCancelToken ct, List<SearchList> Extractors)
+        private async Task SendAndUpdateAllQueryUrls(PauseOrCancelToken ct, List<SearchList> Extractors)
         {
             // Every entry is started at once. WhenAll waits for all of them and then rethrows the
             // first failure.
             await Task.WhenAll(Extractors.Select(ks => SendAndUpdateAsyncQueryUrls(ks, ct)).ToList());
         }
 
-        private async Task AccessTheSenderAsyncNext(PauseOrCancelToken ct, List<SearchList> Extractors, int depth)
+        private async Task SendAndUpdateAllNextUrls(PauseOrCancelToken ct, List<SearchList> Extractors, int depth)
         {
             await Task.WhenAll(Extractors.Select(ks => SendAndUpdateAsyncNextUrls(ks, ct, depth)).ToList());
         }
@@ -1341,7 +1330,7 @@ namespace ObsaTra
         /// before doing anything. The page is then not logged, and the items found on it are
         /// dropped.
         /// </summary>
-        private async Task UpdateListNext(List<MainContentList> kst, List<string> ks, string url, PauseOrCancelToken ct)
+        private async Task UpdateListNext(List<MainContentList> items, List<string> links, string url, PauseOrCancelToken ct)
         {
             if (TaskCancellingOrPausing) { return; }
             if (ExtractedUrlsKeyword.Count >= max_urls && ExtractKeyword) { return; }
@@ -1364,20 +1353,20 @@ namespace ObsaTra
             {
                 if (err_logs.Count < 101)
                 {
-                    ErrorLog el = new ErrorLog() { Err_Brief = ex.Message.ToString(), Err_Detail = ex.ToString(), Err_Func = "On UpdateListNext - URLS at " + DateTime.Now };
+                    ErrorLog el = new ErrorLog() { Err_Brief = ex.Message, Err_Detail = ex.ToString(), Err_Func = "On UpdateListNext - URLS at " + DateTime.Now };
                     err_logs.Add(el);
                 }
             }
 
 
-            if (kst.Count > 0)
+            if (items.Count > 0)
             {
                 try
                 {
                     if (CurrentExtractCommand.Equals("Email"))
-                        EmailList.AddRange(kst.ConvertAll(new Converter<MainContentList, EmailDetail>(StringToEmailUrlNew)));
+                        EmailList.AddRange(items.ConvertAll(new Converter<MainContentList, EmailDetail>(ToEmailDetail)));
                     else
-                        EmailList.AddRange(kst.ConvertAll(new Converter<MainContentList, EmailDetail>(StringToPhoneUrlNew)));
+                        EmailList.AddRange(items.ConvertAll(new Converter<MainContentList, EmailDetail>(ToDataDetail)));
 
                     // Duplicates are matched on the exact EmailId, which is already lower-cased,
                     // and the first occurrence is kept. In this branch EmailList is replaced by a
@@ -1418,7 +1407,7 @@ namespace ObsaTra
                 {
                     if (err_logs.Count < 101)
                     {
-                        ErrorLog el = new ErrorLog() { Err_Brief = ex.Message.ToString(), Err_Detail = ex.ToString(), Err_Func = "On UpdateListNext - EMAILS at " + DateTime.Now };
+                        ErrorLog el = new ErrorLog() { Err_Brief = ex.Message, Err_Detail = ex.ToString(), Err_Func = "On UpdateListNext - EMAILS at " + DateTime.Now };
                         err_logs.Add(el);
                     }
                 }
@@ -1448,8 +1437,7 @@ namespace ObsaTra
                         if (TempList.CurrentLinks == null) { continue; }
                         if (string.IsNullOrEmpty(TempList.CurrentContent))
                         {
-                            var aa = TempList.CurrentLinks.Count;
-                            if (aa.Equals(0)) { continue; }
+                            if (TempList.CurrentLinks.Count == 0) { continue; }
                         }
                         // Dispatcher.Invoke returns the async lambda's Task. Awaiting it waits
                         // until the extraction and UpdateListNext have finished, not just until
@@ -1464,7 +1452,7 @@ namespace ObsaTra
                 }
                 catch (Exception ex)
                 {
-                    ErrorLog el = new ErrorLog() { Err_Brief = ex.Message.ToString(), Err_Detail = ex.ToString(), Err_Func = "On FetchThroughKeywordsAllUrlsLevel at " + DateTime.Now };
+                    ErrorLog el = new ErrorLog() { Err_Brief = ex.Message, Err_Detail = ex.ToString(), Err_Func = "On FetchThroughKeywordsAllUrlsLevel at " + DateTime.Now };
                     err_logs.Add(el);
                 }
             });
@@ -1499,7 +1487,7 @@ namespace ObsaTra
             }
             catch (Exception ex)
             {
-                ErrorLog el = new ErrorLog() { Err_Brief = ex.Message.ToString(), Err_Detail = ex.ToString(), Err_Func = "On FetchThroughKeywordsQueryUrls at " + DateTime.Now };
+                ErrorLog el = new ErrorLog() { Err_Brief = ex.Message, Err_Detail = ex.ToString(), Err_Func = "On FetchThroughKeywordsQueryUrls at " + DateTime.Now };
                 err_logs.Add(el);
             }
             return ks;
@@ -1507,8 +1495,7 @@ namespace ObsaTra
 
         private void BtnClearFilesUrls_Click(object sender, RoutedEventArgs e)
         {
-            int GetItems = FinishedUrlList.Count;
-            if (GetItems.Equals(0)) { return; }
+            if (FinishedUrlList.Count == 0) { return; }
             if (Fun.Alert("Clear Urls ...", "Do you want to clear url list?", "YES").ShowDialog().Value)
             {
                 // Only the visible log is cleared. UrlList keeps the copy made by EndProgress for
@@ -1525,8 +1512,7 @@ namespace ObsaTra
 
         private void btnClearFilesFinished_Click(object sender, RoutedEventArgs e)
         {
-            int GetItems = EmailList.Count;
-            if (GetItems.Equals(0)) { return; }
+            if (EmailList.Count == 0) { return; }
             if (Fun.Alert("Clear Emails ...", "Do you want to clear extracted emails?", "YES").ShowDialog().Value)
             {
                 EmailList.Clear();
@@ -1701,18 +1687,18 @@ namespace ObsaTra
             {
                 // Terms are split on newlines and commas but not trimmed, so a leading space stays
                 // part of the term.
-                var SskipedTms = lstSkipUrls.Text.Split(new string[] { Environment.NewLine, "\n", "," }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (var tms in SskipedTms)
+                var skippedTerms = lstSkipUrls.Text.Split(new string[] { Environment.NewLine, "\n", "," }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (var term in skippedTerms)
                 {
-                    AppsVariables.lstRestricted3.Add(tms);
+                    AppsVariables.lstRestricted3.Add(term);
                 }
             }
             if (!string.IsNullOrEmpty(lstSkipEmails.Text))
             {
-                var SskipedTms = lstSkipEmails.Text.Split(new string[] { Environment.NewLine, "\n", "," }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (var tms in SskipedTms)
+                var skippedTerms = lstSkipEmails.Text.Split(new string[] { Environment.NewLine, "\n", "," }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (var term in skippedTerms)
                 {
-                    AppsVariables.lstRestricted1.Add(tms);
+                    AppsVariables.lstRestricted1.Add(term);
                 }
             }
         }
@@ -1854,7 +1840,7 @@ namespace ObsaTra
             list_dupes = ChkListDuplicate.IsChecked.Value;
             lblProcessTime.Content = "";
             EmailList.Clear();
-            EmailsHolder.Clear();
+            UrlsHolder.Clear();
             UrlList.Clear();
             EmailDomainFilter.Clear();
             EmailUserFilter.Clear();
@@ -1897,7 +1883,7 @@ namespace ObsaTra
             grpSave.IsEnabled = true;
             grpExtract.IsEnabled = true;
             btnStop.IsEnabled = false;
-            EmailsHolder.Clear();
+            UrlsHolder.Clear();
             lblProcessTime.Content = "";
             if (!list_dupes)
             {
@@ -1939,22 +1925,22 @@ namespace ObsaTra
             // without a message.
             try
                 {
-                    var aa = EmailList.Where(E => E.SourcePath.Contains("emiratesdiary.com"));
-                    if (aa.ToList().Count > 0)
+                    var hostItems = EmailList.Where(E => E.SourcePath.Contains("emiratesdiary.com"));
+                    if (hostItems.ToList().Count > 0)
                     {
                         Regex rgx = new Regex(@"\d+");
-                        foreach (var d in aa)
+                        foreach (var d in hostItems)
                         {
                             var corrected = d.EmailId.Replace(".comw", ".com").Replace(".netw", ".net").Replace(".aewe", ".ae").Replace(".aeno", ".ae").Replace(".comn", ".com").Replace(".comb", ".com").Replace(".netb", ".net").Replace(".aebo", ".ae");
-                            var aa1 = rgx.Match(corrected);
-                            if (aa1.Success)
+                            var firstDigit = rgx.Match(corrected);
+                            if (firstDigit.Success)
                             {
-                                int p = aa1.Index + 7;
+                                int p = firstDigit.Index + 7;
                                 string a = corrected.Substring(p);
                                 d.EmailId = a;
-                                var bb = a.Split(new char[] { '@' });
-                                d.Domain = bb[1].ToLower();
-                                d.User = bb[0].ToLower();
+                                var parts = a.Split(new char[] { '@' });
+                                d.Domain = parts[1].ToLower();
+                                d.User = parts[0].ToLower();
                             }
                         }
                     }
@@ -2290,22 +2276,22 @@ namespace ObsaTra
             {
                 if (!Settings.Default.Registered) { return false; }
                 CsvFileDescription outputFileDescription = new CsvFileDescription();
-                CsvContext cc = new CsvContext();
+                CsvContext csvContext = new CsvContext();
                 if (!SaveAllColumns)
                 {
-                    var tester = from p in lst
+                    var rows = from p in lst
                                  let Data = p.EmailId
                                  select new { Data };
-                    cc.Write(tester, filePath, outputFileDescription);
+                    csvContext.Write(rows, filePath, outputFileDescription);
                 }
                 else
                 {
-                    var tester = from p in lst
+                    var rows = from p in lst
                                  let Data = p.EmailId
                                  let SourceUrl = p.SourceFile
                                  let Origin = p.Keyword
                                  select new { Data, SourceUrl, Origin };
-                    cc.Write(tester, filePath, outputFileDescription);
+                    csvContext.Write(rows, filePath, outputFileDescription);
                 }
             }
             catch (Exception ex)
@@ -2695,11 +2681,11 @@ namespace ObsaTra
         /// </summary>
         private void cmbLocations_LostFocus(object sender, RoutedEventArgs e)
         {
-            var aa = lstLocationView.OrderByDescending(L => L.IsChecked == true);
-            cmbLocations.ItemsSource = aa;
+            var sortedLocations = lstLocationView.OrderByDescending(L => L.IsChecked == true);
+            cmbLocations.ItemsSource = sortedLocations;
             cmbLocations.SelectedIndex = 0;
 
-            LocationView = CollectionViewSource.GetDefaultView(aa);
+            LocationView = CollectionViewSource.GetDefaultView(sortedLocations);
             LocationView.Refresh();
         }
 
@@ -2733,7 +2719,7 @@ namespace ObsaTra
         /// </summary>
         private void BtnShowLog_Click(object sender, RoutedEventArgs e)
         {
-            if (lblShowLog.Text.ToString().Contains("Hide"))
+            if (lblShowLog.Text.Contains("Hide"))
             {
                 mainGrid.ColumnDefinitions[2].Width = new GridLength(0);
                 lblShowLog.Text = "« Show Log";
@@ -2781,12 +2767,12 @@ namespace ObsaTra
                     mnuClearUndo.IsEnabled = true;
                     return;
                 }
-                List<EmailDetail> Lstdt = new List<EmailDetail>();
+                List<EmailDetail> selectedItems = new List<EmailDetail>();
                 foreach (var item in lstEmailList.SelectedItems)
                 {
-                    Lstdt.Add(item as EmailDetail);
+                    selectedItems.Add(item as EmailDetail);
                 }
-                foreach (var item in Lstdt)
+                foreach (var item in selectedItems)
                 {
                     EmailList.Remove(item);
                 }
@@ -2814,7 +2800,7 @@ namespace ObsaTra
         /// Emergency reset. It fires on the fourth double-click and every third one after that,
         /// closing any "Processing..." windows and re-enabling the controls.
         /// </summary>
-        private void Test_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        private void Status_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             if (resetApp > 2)
             {

@@ -61,7 +61,7 @@ namespace ObsaTra.Dialogs
             {
                 if (!email.Contains(".") || !email.Contains("@"))
                 { return false; }
-                var addr = new MailAddress(email);
+                new MailAddress(email);
                 return true;
             }
             catch
@@ -273,11 +273,11 @@ namespace ObsaTra.Dialogs
                 {
                     appReg = await LicenseClient.PostRequest(CustReg, AppsVariables.ApiBase + "activate", Settings.Default.ApiFallServer);
                 }
-                await NewMethod(appReg);
+                await ShowActivationResult(appReg);
             }
         }
 
-        private async Task NewMethod(Response<object> appReg)
+        private async Task ShowActivationResult(Response<object> appReg)
         {
             await this.Dispatcher.BeginInvoke(new Action(() =>
             {
